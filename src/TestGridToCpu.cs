@@ -22,6 +22,7 @@ public class TestGridToCpu : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        rnd = gameObject.GetComponent<Renderer>();
         if (UpdateMeshCollider)
         {
             // Reading .mesh makes an instance, so editing vertices does not change the shared
@@ -29,7 +30,6 @@ public class TestGridToCpu : MonoBehaviour
             modmesh = gameObject.GetComponent<MeshFilter>().mesh;
             gameObject.GetComponent<MeshFilter>().sharedMesh = modmesh;
             col = gameObject.GetComponent<MeshCollider>();
-            rnd = gameObject.GetComponent<Renderer>();
             if (!ViewMesh)
             {
                 rnd.enabled = false;
