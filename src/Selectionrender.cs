@@ -4,10 +4,11 @@ public class Selectionrender : MonoBehaviour
     public int RenderAmount = 1000;
 
     /// <summary>
-    /// Static, so every instance shares one buffer, and Start and OnDestroy here dispose it for all
-    /// of them.
+    /// Static, so every instance shares one buffer: each Start makes it anew and the last OnDestroy
+    /// disposes it.
     /// </summary>
     public static ComputeBuffer IdBuff;
+    static int users;
 
     ComputeBuffer ArgBuff;
 
@@ -17,20 +18,22 @@ public class Selectionrender : MonoBehaviour
     uint[] args;
     private void OnDestroy()
     {
-        if (IdBuff != null)
+        users--;
+        if (IdBuff != null && users == 0)
         {
             IdBuff.Dispose();
+            IdBuff = null;
         }
         if (ArgBuff != null)
         {
             ArgBuff.Dispose();
         }
 
-        IdBuff = null;
         ArgBuff = null;
     }
     private void Start()
     {
+        users++;
         if (IdBuff != null)
         {
             IdBuff.Dispose();

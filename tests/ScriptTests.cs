@@ -111,6 +111,13 @@ public class ScriptTests
 		go.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "SelMat" };
 		go.AddComponent<Selectionrender>().RenderAmount = 16;
 		go.SendMessage("Start");
+		GameObject other = new GameObject("Other");
+		other.AddComponent<MeshFilter>().sharedMesh = Quad();
+		other.AddComponent<MeshRenderer>();
+		other.AddComponent<Selectionrender>();
+		other.SendMessage("Start");
+		other.SendMessage("OnDestroy");
+		Assert.NotNull(Selectionrender.IdBuff);
 
 		Army.SelectionState = 0;
 		Assert.Equal("", Send(go, "Update"));

@@ -1,5 +1,4 @@
-// A plain stand-in for the game engine (UnityEngine), with only the members that are called. It
-// renders and computes nothing: draws and dispatches print a line. ComputeBuffer keeps its bytes.
+// A plain stand-in for the game engine with only the called members: draws and dispatches print a line.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +29,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component => components.Find(c => c is T) as T;
 
-		// Calls the method, private ones too, on each component: the engine's Start, Update, OnDestroy.
+		// Calls the method, private ones too, on each component.
 		public void SendMessage(string methodName)
 		{
 			foreach (Component c in components.ToArray())
@@ -71,7 +70,7 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh => new Mesh { name = sharedMesh.name + " (Instance)", vertices = sharedMesh.vertices, triangles = sharedMesh.triangles };
+		public Mesh mesh => new Mesh { vertices = sharedMesh.vertices, triangles = sharedMesh.triangles };
 	}
 
 	public class MeshCollider : Component
