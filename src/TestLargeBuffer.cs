@@ -30,6 +30,13 @@ public class TestLargeBuffer : MonoBehaviour
 	{
 		
 	}
+	void OnDestroy()
+	{
+		if (buff != null)
+		{
+			buff.Dispose();
+		}
+	}
     // Update is called once per frame
     void Update()
     {
