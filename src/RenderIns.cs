@@ -13,9 +13,9 @@ public class RenderIns : MonoBehaviour
     void Update()
     {
         // A fresh one-element array is built every frame and holds only this object's transform.
-        Matrix4x4[] matrix4X4s = new Matrix4x4[1];
-        matrix4X4s[0].SetTRS(this.transform.position, this.transform.rotation, this.transform.lossyScale);
+        Matrix4x4[] matrices = new Matrix4x4[1];
+        matrices[0].SetTRS(this.transform.position, this.transform.rotation, this.transform.lossyScale);
         // Draws one instance of the skinned mesh's shared mesh and material with shadows off.
-        InstanceIndirectManage.RenderInstanceIndirect(gameObject.GetComponent<SkinnedMeshRenderer>().sharedMesh, matrix4X4s, gameObject.GetComponent<SkinnedMeshRenderer>().sharedMaterial, UnityEngine.Rendering.ShadowCastingMode.Off, 1);
+        InstanceIndirectManage.RenderInstanceIndirect(gameObject.GetComponent<SkinnedMeshRenderer>().sharedMesh, matrices, gameObject.GetComponent<SkinnedMeshRenderer>().sharedMaterial, UnityEngine.Rendering.ShadowCastingMode.Off, 1);
     }
 }
