@@ -97,7 +97,6 @@ public class TestGridToCpu : MonoBehaviour
             trs = modmesh.triangles;
             Heights = NavGrid.GhReturn;
             int i = 0;
-            int r = Res;
             int rl = Res * Res;
             Vector3 v;
             float off = -0.2f;
@@ -115,7 +114,7 @@ public class TestGridToCpu : MonoBehaviour
                     v.x += 4.5f;
                     // Row-major index: z picks the row of Res cells, x the column; e.g. Res 10, v
                     // (3,7) gives 73.
-                    i = (int)v.z * r;
+                    i = (int)v.z * Res;
 
                     i += (int)v.x;
 
